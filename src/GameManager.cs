@@ -70,13 +70,13 @@ public class GameManager : MonoBehaviour {
             m_ButtonDown = false;
         }
 
-        // When the cooldown has elapsed, Shot lasts only one frame, and enemies read it in that
-        // frame to take damage.
+        // Shot is true only on the frame of the shot, when enemies read it to take damage; it is
+        // cleared on the next frame whatever the cooldown.
+        if (Shot) {
+            Shot = false;
+            m_ShootAnim.ResetTrigger("Shoot");
+        }
         if (m_ShootCooldownAccu < 0f) {
-            if (Shot) {
-                Shot = false;
-                m_ShootAnim.ResetTrigger("Shoot");
-            }
             if (PlayerAlive && m_ButtonDown) {
                 // Firing only starts from the Idle state, so a held button does not fire again
                 // while the shoot animation plays.
