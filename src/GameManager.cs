@@ -95,8 +95,8 @@ public class GameManager : MonoBehaviour {
         if (m_NextWaveReady && !m_OnHold) {
             m_CurrentWave++;
             GameObject[] objSpawners = GameObject.FindGameObjectsWithTag("Spawner");
-            foreach (var i in objSpawners) {
-                i.GetComponent<Spawner>().Activate(m_CurrentWave);
+            foreach (var objSpawner in objSpawners) {
+                objSpawner.GetComponent<Spawner>().Activate(m_CurrentWave);
             }
             m_NextWaveReady = false;
         }
@@ -139,8 +139,8 @@ public class GameManager : MonoBehaviour {
         if (m_CurrSacrifices > m_NeededSacrifices) {
             Debug.Log("Sacrifice Ready!");
             m_SacrificeReady = true;
-            foreach (var omen in m_Totems) {
-                omen.Enable();
+            foreach (var totem in m_Totems) {
+                totem.Enable();
             }
         }
     }
@@ -156,8 +156,8 @@ public class GameManager : MonoBehaviour {
             // Raises the threshold, and the count starts again from zero.
             m_NeededSacrifices *= m_SacrificesIncrease;
             ++m_SacrificeLevel;
-            foreach (var omen in m_Totems) {
-                omen.Disable();
+            foreach (var totem in m_Totems) {
+                totem.Disable();
             }
 
             
