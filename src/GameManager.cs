@@ -54,7 +54,7 @@ public class GameManager : MonoBehaviour {
         m_ObjPlayer = GameObject.FindGameObjectWithTag("Player");
         m_AudioSource = GetComponent<AudioSource>();
         
-        for (int i = 0; i < 5; ++i) {
+        for (int i = 0; i < m_Buffs.Length; ++i) {
             m_Buffs[i] = false;
         }
         
@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour {
 
     public bool IsBuffActivated(SacrificeTotem.TotemType type) {
         // Guards the fixed-size m_Buffs array against out-of-range enum values.
-        if ((int)type >= 5) return false;
+        if ((int)type >= m_Buffs.Length) return false;
         return m_Buffs[(int)type];
     }
 
