@@ -120,7 +120,7 @@ public class GameManager : MonoBehaviour {
 	}
 
     public float GetHealthPercent() {
-        return (float)Health/(float)MaxHealth;
+        return (float)Health/MaxHealth;
     }
 
     public void AddSacrifice(int amount) {
@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public float GetSacrificePercent() {
-        return (float)m_CurrSacrifices/m_NeededSacrifices;
+        return m_CurrSacrifices/m_NeededSacrifices;
     }
 
     public void ActivateBuff(SacrificeTotem.TotemType type, bool activate) {
