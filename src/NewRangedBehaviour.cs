@@ -132,8 +132,8 @@ public class NewRangedBehaviour : MonoBehaviour
 
     void Attack()
     {
-        var attack = Instantiate(Arrow, transform.position
-            + new Vector3(0.4f, 1f, -0.6f) + (1)*transform.forward, transform.rotation) as GameObject;
+        Instantiate(Arrow, transform.position
+            + new Vector3(0.4f, 1f, -0.6f) + transform.forward, transform.rotation);
     }
 
     void OnTriggerStay(Collider collision)
@@ -164,7 +164,6 @@ public class NewRangedBehaviour : MonoBehaviour
     private bool m_Inrange;
 
     void OnTriggerEnter(Collider collider) {
-        Vector3 direction = (m_Target.position - transform.position).normalized;
         if (collider.CompareTag("SacrificalArea")) {
             m_Sacrifical = true;
         }

@@ -124,7 +124,7 @@ public class RangedEnemyBehaviour : MonoBehaviour
 
     void Attack()
     {
-        GameObject arrow = Instantiate(Arrow, transform.position + new Vector3(0.4f, 1f, -0.6f) + 1f * transform.forward, transform.rotation) as GameObject;
+        Instantiate(Arrow, transform.position + new Vector3(0.4f, 1f, -0.6f) + transform.forward, transform.rotation);
     }
 
     void OnTriggerStay(Collider collision)
