@@ -8,12 +8,12 @@ using Xunit;
 // The stand-in engine's scene is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test for each job of the scripts, driven frame by frame as the example runs them.</summary>
-public class JobTests
+/// <summary>One test for each thing the scripts do, driven frame by frame as the example runs them.</summary>
+public class GameplayTests
 {
     public const float Step = 0.02f;
 
-    public JobTests() => Engine.Clear();
+    public GameplayTests() => Engine.Clear();
 
     public static void Run(float seconds)
     {
